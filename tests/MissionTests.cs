@@ -3,6 +3,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using static ForgeCraftEnumerations;
 
@@ -33,6 +34,8 @@ public class MissionTests : IDisposable
     private Mission Slot(int i) => scene.Missions.currentMissions[i];
 
     private bool Shows(Transform item) => item.gameObject.activeSelf;
+
+    private string BadgeText => scene.Badge.Find("Text").GetComponent<Text>().text;
 
     // Puts a mission into a slot and draws it, as a claim does.
     private void Put(int i, Mission mission)
@@ -132,12 +135,12 @@ public class MissionTests : IDisposable
         Assert.True(Shows(scene.Slots[1].Find("Finish")));
         Assert.Equal("Tap the anvil 1000 times\n1000/1000", scene.Show(1, "Descr"));
         Assert.True(Shows(scene.Badge));
-        Assert.Equal("1", scene.Badge.Find("Text").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.Equal("1", BadgeText);
         Run("wait 0.6");
         Assert.Equal(3, scene.Badge.localScale.x);
         Run("wait 0.5", "gps 100");
         Assert.Equal(1, scene.Badge.localScale.x);
-        Assert.Equal("2", scene.Badge.Find("Text").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.Equal("2", BadgeText);
     }
 
     [Fact]
@@ -147,7 +150,7 @@ public class MissionTests : IDisposable
         Run("tap 1000", "gps 100", "worth 50000", "claim 2");
         Assert.True(Shows(scene.Toast.transform));
         Assert.Equal(LocalizationText.GetText("MissionCompleted"), scene.Toast.text);
-        Assert.Equal("1", scene.Badge.Find("Text").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.Equal("1", BadgeText);
         Assert.False(Shows(scene.Slots[1].Find("Finish")));
         Assert.Equal(overallRubies + 5, StatsManager.overallRubies);
         Assert.Equal(missionsCompleted + 1, StatsManager.missionsCompleted);
