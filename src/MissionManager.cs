@@ -558,8 +558,8 @@ public class MissionManager : MonoBehaviour
 
     public void OnChangeLanguage()
     {
-        string s = string.Empty;
-        string v = string.Empty;
+        string objective = string.Empty;
+        string missionName = string.Empty;
 
         // Both arrays are indexed by (int)mission.Type. The enum must therefore have no more than
         // 13 values, starting at 0, or the lookups below throw IndexOutOfRangeException.
@@ -568,21 +568,21 @@ public class MissionManager : MonoBehaviour
 
         foreach (var mission in SaveManager._saveData.Missions)
         {
-            s = LocalizationText.GetText(mission.Type.ToString());
+            objective = LocalizationText.GetText(mission.Type.ToString());
             if (mission.Type == ForgeCraftEnumerations.MissionType.UpgradeTo)
-                s = string.Format(s, LocalizationText.GetText("RecipeName" + (mission.Index + 1)).ToLower(), NumbersTools.Format(mission.Threshold));
+                objective = string.Format(objective, LocalizationText.GetText("RecipeName" + (mission.Index + 1)).ToLower(), NumbersTools.Format(mission.Threshold));
             else
-                s = string.Format(s, NumbersTools.Format(mission.Threshold));
+                objective = string.Format(objective, NumbersTools.Format(mission.Threshold));
             // Each mission type cycles through numbered name keys such as "Tap1", "Tap2" and so
             // on, up to its limit in missionIdLimits, then wraps back to 1. For example, with a
             // limit of 7 the eighth mission of that type reuses name 1.
-            v = LocalizationText.GetText(string.Format("{0}{1}", mission.Type.ToString(), missionIds[(int)mission.Type]));
+            missionName = LocalizationText.GetText(string.Format("{0}{1}", mission.Type.ToString(), missionIds[(int)mission.Type]));
             missionIds[(int)mission.Type]++;
             if (missionIds[(int)mission.Type] > missionIdLimits[(int)mission.Type])
             {
                 missionIds[(int)mission.Type] = 1;
             }
-            mission.ChangeLanguage(v, s);
+            mission.ChangeLanguage(missionName, objective);
         }
 
         CurrentMissionsLanguageChange();
