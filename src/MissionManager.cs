@@ -633,7 +633,7 @@ public class MissionManager : MonoBehaviour
                 {
                     currentMissions[i] = new Mission(missionType, 
                                                     System.Convert.ToDouble(SaveManager.GetString(string.Format("Mission{0}Threshold", i + 1))), 
-                                                    missionType == ForgeCraftEnumerations.MissionType.ReachGPS ? System.Convert.ToDouble(SaveManager.GetString(string.Format("Mission{0}StartingValue", i + 1))) : System.Convert.ToDouble(SaveManager.GetString(string.Format("Mission{0}StartingValue", i + 1))),
+                                                    System.Convert.ToDouble(SaveManager.GetString(string.Format("Mission{0}StartingValue", i + 1))),
                                                     SaveManager.GetInt(string.Format("Mission{0}Index", i + 1)));
                 }
                 else
