@@ -846,7 +846,7 @@ public class MissionManager : MonoBehaviour
         {
             if (currentMissions[i] != null && currentMissions[i].Type == ForgeCraftEnumerations.MissionType.PlayFor)
             {
-                currentMissions[i].ActualValue += (((double)1) / 3600) * 10;
+                currentMissions[i].ActualValue += 1d / 3600 * 10;
                 RefreshMissionInfo(i);
             }
         }
